@@ -1,0 +1,16 @@
+namespace UnitySampleAssets.ImageEffects
+{
+    /// <summary>
+    /// Anti-aliasing modes. They are stored as integers, so keep the values stable.
+    /// </summary>
+    public enum AAMode
+    {
+        FXAA2 = 0,
+        FXAA3Console = 1,
+        FXAA1PresetA = 2,
+        FXAA1PresetB = 3,
+        NFAA = 4,
+        SSAA = 5,
+        DLAA = 6,
+    }
+}
