@@ -46,14 +46,16 @@ namespace UnityEngine
             Time.time += seconds;
             Time.deltaTime = seconds;
             // Marked first, so a Start that throws is not called again on the next step.
-            foreach (var component in Alive((component) => !component.started))
+            foreach (var component in Alive((component) => component.awake && !component.started))
             {
                 component.started = true;
                 Call(component, "Start");
             }
 
-            for (fixedTimeLeft += seconds; fixedTimeLeft > Time.fixedDeltaTime - Tolerance; fixedTimeLeft -= Time.fixedDeltaTime)
+            fixedTimeLeft += seconds;
+            while (fixedTimeLeft > Time.fixedDeltaTime - Tolerance)
             {
+                fixedTimeLeft -= Time.fixedDeltaTime;
                 CallStarted("FixedUpdate");
             }
             CallStarted("Update");

@@ -1,8 +1,8 @@
 // A stand-in for the Unity engine: the object model of a scene (objects, components, hierarchy).
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
