@@ -92,6 +92,11 @@ public class PillarAI : MonoBehaviour
 
     private void Damageable_Damage(Damageable obj)
     {
+        if (this.pillarIndex != UnregisteredPillar)
+        {
+            gameStateController.SetPillarHitPoints(this.pillarIndex, obj.HitPoints);
+        }
+
         this.damageParticleEmitter.Play();
     }
 

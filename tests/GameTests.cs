@@ -171,6 +171,7 @@ public class GameTests : IDisposable
         Assert.Equal(30, damageable.HitPoints);
 
         damageable.TakeDamage(cable, 10);
+        Assert.Equal(20, gameState.GetPillarHitPoints(0));
         Assert.True(particles[0].isPlaying);
         Assert.False(particles[1].isPlaying);
 
