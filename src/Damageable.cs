@@ -110,10 +110,10 @@ public class Damageable: MonoBehaviour, INotifyPropertyChanged
 
     private void TriggerDeathEvent()
     {
-        var snapshoot = this.Death;
-        if(snapshoot != null)
+        var snapshot = this.Death;
+        if(snapshot != null)
         {
-            snapshoot(this);
+            snapshot(this);
         }
     }
 
@@ -121,10 +121,10 @@ public class Damageable: MonoBehaviour, INotifyPropertyChanged
 
     private void TriggerDamageEvent()
     {
-        var snapshoot = this.Damage;
-        if(snapshoot != null)
+        var snapshot = this.Damage;
+        if(snapshot != null)
         {
-            snapshoot(this);
+            snapshot(this);
         }
     } 
     
