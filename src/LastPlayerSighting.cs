@@ -17,16 +17,16 @@ public class LastPlayerSighting : MonoBehaviour
         }
     }
 
-    public void SawPlayerAt(Vector3 position, Transform enemiesContrainer)
+    public void SawPlayerAt(Vector3 position, Transform enemiesContainer)
     {
         // This overload always signals, whatever the position, and does not record it.
-        SendSignal(enemiesContrainer.gameObject);
+        SendSignal(enemiesContainer.gameObject);
     }
 
-    private static void SendSignal(GameObject enemiesContrainer)
+    private static void SendSignal(GameObject enemiesContainer)
     {
         // Includes nested children. Inactive ones are skipped by default.
-        var enemies = enemiesContrainer.GetComponentsInChildren<EnemyAI>()
+        var enemies = enemiesContainer.GetComponentsInChildren<EnemyAI>()
             .Select((enemy) => enemy.GetComponent<EnemyAI>())
             .Where((enemy) => enemy);
 
