@@ -54,8 +54,8 @@ public class MusicController : MonoBehaviour
         this.fightMode = false;
         instance.fightMode = false;
     }
-    private float volumeVelocity1;
-    private float volumeVelocity2;
+    private float stealthVolumeVelocity;
+    private float fightVolumeVelocity;
 
     private void Update()
     {
@@ -64,14 +64,14 @@ public class MusicController : MonoBehaviour
         float oldStealthVol;
         this.mixer.GetFloat("StealthVol", out oldStealthVol);
         // Stealth fades toward its target over about one second in both directions.
-        this.mixer.SetFloat("StealthVol", Mathf.SmoothDamp (oldStealthVol, stealthVol, ref this.volumeVelocity1, this.fightMode ? 1f : 1f));
+        this.mixer.SetFloat("StealthVol", Mathf.SmoothDamp (oldStealthVol, stealthVol, ref this.stealthVolumeVelocity, this.fightMode ? 1f : 1f));
 
         var fightVolume = this.fightMode? 0 : -100;
          float oldFightVol;
         this.mixer.GetFloat("FightVol", out oldFightVol);
         // A smooth time of zero snaps fight music up at once, while fading it out takes about five
         // seconds.
-        this.mixer.SetFloat("FightVol", Mathf.SmoothDamp (oldFightVol, fightVolume, ref this.volumeVelocity2, this.fightMode ? 0f : 5f));
+        this.mixer.SetFloat("FightVol", Mathf.SmoothDamp (oldFightVol, fightVolume, ref this.fightVolumeVelocity, this.fightMode ? 0f : 5f));
 
         // The fight track stops only after its volume drops below -50 in stealth mode, so it fades
         // out instead of cutting off.
