@@ -40,10 +40,10 @@ public class PlayerAI : MonoBehaviour
     private void Update()
     {
         // Fraction of health left: 1 at full health, 0 when empty.
-        var injury = this.damageable.HitPoints / this.damageable.MaxHitPoints;
+        var healthFraction = this.damageable.HitPoints / this.damageable.MaxHitPoints;
         // Green and blue oscillate with a 0.3 s period and a depth of 1 minus that fraction. At
         // full health they stay at 1. At half health they swing from 0.5 to 1.5.
-        var healthAnimation = (1 - (1 - injury) * Mathf.Cos(Time.time * 2f * Mathf.PI / 0.3f));
+        var healthAnimation = (1 - (1 - healthFraction) * Mathf.Cos(Time.time * 2f * Mathf.PI / 0.3f));
 
         this.renderers.ToList().ForEach((renderer) => renderer.color = new Color(1, healthAnimation, healthAnimation, 1));
 
