@@ -29,12 +29,12 @@ public static class GameObjectUtils
     /// </summary>
     public static List<Transform> GetFirstLevelChildren(this Transform transform)
     {
-        var l = new List<Transform>();
+        var children = new List<Transform>();
         for(int i = 0; i < transform.childCount; i++)
         {
-            l.Add(transform.GetChild(i));
+            children.Add(transform.GetChild(i));
         }
 
-        return l;
+        return children;
     }
 }
