@@ -29,6 +29,5 @@ public class AuraController : MonoBehaviour
     private void OnDestroy()
     {
         damageable.PropertyChanged -= Damageable_PropertyChanged;
-        return;
     }
 }
